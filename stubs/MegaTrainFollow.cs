@@ -3,12 +3,12 @@ using UnityEngine;
 
 public class MegaTrainFollow : MonoBehaviour
 {
-    public float speed;
+	public float speed;
 
-    void Update()
-    {
-        var position = transform.localPosition;
-        position.z += speed * Time.deltaTime;
-        transform.localPosition = position;
-    }
+	void Update()
+	{
+		var position = transform.localPosition;
+		position.z += speed * Time.deltaTime;
+		transform.localPosition = position;
+	}
 }

@@ -4,22 +4,22 @@ using UnityEngine;
 
 public interface ITrackableEventHandler
 {
-    void OnTrackableStateChanged(TrackableBehaviour.Status previousStatus, TrackableBehaviour.Status newStatus);
+	void OnTrackableStateChanged(TrackableBehaviour.Status previousStatus, TrackableBehaviour.Status newStatus);
 }
 
 public class TrackableBehaviour : MonoBehaviour
 {
-    public enum Status { NOT_FOUND, DETECTED, TRACKED, EXTENDED_TRACKED }
+	public enum Status { NOT_FOUND, DETECTED, TRACKED, EXTENDED_TRACKED }
 
-    List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
-    public Status CurrentStatus { get; private set; }
+	List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
+	public Status CurrentStatus { get; private set; }
 
-    public void RegisterTrackableEventHandler(ITrackableEventHandler handler) => handlers.Add(handler);
+	public void RegisterTrackableEventHandler(ITrackableEventHandler handler) => handlers.Add(handler);
 
-    public void SetStatus(Status status)
-    {
-        var previous = CurrentStatus;
-        CurrentStatus = status;
-        foreach (var handler in handlers) handler.OnTrackableStateChanged(previous, status);
-    }
+	public void SetStatus(Status status)
+	{
+		var previous = CurrentStatus;
+		CurrentStatus = status;
+		foreach (var handler in handlers) handler.OnTrackableStateChanged(previous, status);
+	}
 }

@@ -5,29 +5,29 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    Hashtable args;
-    float elapsed;
+	Hashtable args;
+	float elapsed;
 
-    public static Hashtable Hash(params object[] pairs)
-    {
-        var hash = new Hashtable();
-        for (int i = 0; i + 1 < pairs.Length; i += 2) hash[pairs[i]] = pairs[i + 1];
-        return hash;
-    }
+	public static Hashtable Hash(params object[] pairs)
+	{
+		var hash = new Hashtable();
+		for (int i = 0; i + 1 < pairs.Length; i += 2) hash[pairs[i]] = pairs[i + 1];
+		return hash;
+	}
 
-    public static void ValueTo(GameObject target, Hashtable args) => target.AddComponent<iTween>().args = args;
+	public static void ValueTo(GameObject target, Hashtable args) => target.AddComponent<iTween>().args = args;
 
-    public static void Stop(GameObject target)
-    {
-        foreach (var tween in target.GetComponents<iTween>()) Destroy(tween);
-    }
+	public static void Stop(GameObject target)
+	{
+		foreach (var tween in target.GetComponents<iTween>()) Destroy(tween);
+	}
 
-    void Update()
-    {
-        float from = Convert.ToSingle(args["from"]), to = Convert.ToSingle(args["to"]);
-        elapsed += Time.deltaTime;
-        bool done = elapsed >= Convert.ToSingle(args["time"]);
-        gameObject.SendMessage((string)args["onupdate"], done ? to : from + (to - from) * elapsed / Convert.ToSingle(args["time"]));
-        if (done) Destroy(this);
-    }
+	void Update()
+	{
+		float from = Convert.ToSingle(args["from"]), to = Convert.ToSingle(args["to"]);
+		elapsed += Time.deltaTime;
+		bool done = elapsed >= Convert.ToSingle(args["time"]);
+		gameObject.SendMessage((string)args["onupdate"], done ? to : from + (to - from) * elapsed / Convert.ToSingle(args["time"]));
+		if (done) Destroy(this);
+	}
 }
