@@ -115,19 +115,28 @@ public static class Host
 		var usage = usages.FirstOrDefault(u => u.StartsWith(words[0] + " "));
 		if (usage == null) return "unknown command " + words[0] + "\n";
 		if (usage.Split(' ').Length != words.Length) return "usage: " + usage + "\n";
-		if (words[0] == "mouse") Input.mousePosition = new Vector3(0, float.Parse(words[1]), 0);
-		if (words[0] == "wait") for (int i = (int)Math.Ceiling(float.Parse(words[1]) / Step); i > 0; i--) Engine.Frame(Step);
-		if (words[0] == "mouse" || words[0] == "wait") return "";
+		switch (words[0])
+		{
+			case "mouse":
+				Input.mousePosition = new Vector3(0, float.Parse(words[1]), 0);
+				return "";
+			case "wait":
+				for (int i = (int)Math.Ceiling(float.Parse(words[1]) / Step); i > 0; i--) Engine.Frame(Step);
+				return "";
+		}
 
 		var target = Find(words[1]);
 		if (target == null) return "no object " + words[1] + "\n";
-		if (words[0] == "press") target.SendMessage(words[2]);
-		if (words[0] == "track")
+		switch (words[0])
 		{
-			if (!Enum.TryParse(words[2], out TrackableBehaviour.Status status)) return "no status " + words[2] + "\n";
-			target.GetComponent<TrackableBehaviour>().SetStatus(status);
+			case "press":
+				target.SendMessage(words[2]);
+				return "";
+			case "track":
+				if (!Enum.TryParse(words[2], out TrackableBehaviour.Status status)) return "no status " + words[2] + "\n";
+				target.GetComponent<TrackableBehaviour>().SetStatus(status);
+				return "";
 		}
-		if (words[0] != "show") return "";
 
 		object owner = words[2] == "GameObject" ? target : target.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == words[2]);
 		if (owner == null) return "no " + words[2] + " on " + words[1] + "\n";

@@ -24,10 +24,10 @@ public class iTween : MonoBehaviour
 
 	void Update()
 	{
-		float from = Convert.ToSingle(args["from"]), to = Convert.ToSingle(args["to"]);
+		float from = Convert.ToSingle(args["from"]), to = Convert.ToSingle(args["to"]), time = Convert.ToSingle(args["time"]);
 		elapsed += Time.deltaTime;
-		bool done = elapsed >= Convert.ToSingle(args["time"]);
-		gameObject.SendMessage((string)args["onupdate"], done ? to : from + (to - from) * elapsed / Convert.ToSingle(args["time"]));
+		bool done = elapsed >= time;
+		gameObject.SendMessage((string)args["onupdate"], done ? to : from + (to - from) * elapsed / time);
 		if (done) Destroy(this);
 	}
 }
