@@ -109,16 +109,16 @@ public class Train: MonoBehaviour
   private void updateSpeed(float speed)
   {
     float speedPercent = speed / maxSpeed;
-    // Volume and pitch use the magnitude, so reverse sounds like forward at the same speed.
+    // Volume, pitch and smoke use the magnitude, so reverse matches forward at the same speed.
     float volume = maxVolume * Mathf.Abs(speedPercent);
     float pitch = maxPitch * Mathf.Abs(speedPercent);
     float animationSpeed = maxAnimatorSpeed * speedPercent;
     // At speed 13 this gives rate 23, burst delay 0.1 s and burst 15. At rest it gives rate 3,
     // delay 0.5 s and burst 0.
-    float particleRate = 3 + maxParticleRate * speedPercent;
+    float particleRate = 3 + maxParticleRate * Mathf.Abs(speedPercent);
     float particleBurstDelay = maxParticleBurstDelay - minParticleBurstDelay;
-    burstDelay = minParticleBurstDelay + particleBurstDelay * (1 - speedPercent);
-    burstAmount = Mathf.FloorToInt(maxParticleBurst * speedPercent);
+    burstDelay = minParticleBurstDelay + particleBurstDelay * (1 - Mathf.Abs(speedPercent));
+    burstAmount = Mathf.FloorToInt(maxParticleBurst * Mathf.Abs(speedPercent));
     trainFollow.speed = speed;
     audio.volume = volume;
     audio.pitch = pitch;

@@ -90,6 +90,8 @@ public class JobTests
 		Assert.Equal(-5, Get<MegaTrainFollow>("Train").speed);
 		Assert.Equal(5 / 13f, sound.volume, 5);
 		Assert.Equal(15 / 13f, sound.pitch, 5);
+		Assert.Equal((10f, 5), (train.particleSystem.emissionRate, train.burstAmount));
+		Assert.Equal(0.1f + 0.4f * 8 / 13, train.burstDelay, 5);
 		Run("press Train stop", "wait 4");
 		Assert.Equal((3f, 0.5f, 0), (train.particleSystem.emissionRate, train.burstDelay, train.burstAmount));
 	}
