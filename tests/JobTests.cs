@@ -22,6 +22,13 @@ public class JobTests
 	static T Get<T>(string name) where T : Component => Host.Find(name).GetComponent<T>();
 	static bool Active(string name) => Host.Find(name).activeSelf;
 
+	static ParticleSystem.Particle[] Alive()
+	{
+		var smoke = Get<ParticleSystem>("Smoke");
+		var particles = new ParticleSystem.Particle[smoke.particleCount];
+		return particles.Take(smoke.GetParticles(particles)).ToArray();
+	}
+
 	[Fact]
 	public void MenuStartMakesOneGlobalAndPlaysTheTheme()
 	{
@@ -111,12 +118,9 @@ public class JobTests
 	public void SmokeDriftsOnlyWhileMovingAndOnlyWhenYoung()
 	{
 		Run("press Menu StartGame", "wait 1");
-		var smoke = Get<ParticleSystem>("Smoke");
-		var particles = new ParticleSystem.Particle[smoke.particleCount];
-		Assert.All(particles.Take(smoke.GetParticles(particles)), p => Assert.Equal(0, p.velocity.x));
+		Assert.All(Alive(), p => Assert.Equal(0, p.velocity.x));
 		Run("press Train setVelocity3", "wait 15", "press Train stop", "wait 1");
-		particles = new ParticleSystem.Particle[smoke.particleCount];
-		var alive = particles.Take(smoke.GetParticles(particles)).ToList();
+		var alive = Alive();
 		Assert.All(alive.Where(p => p.lifetime < 4), p => Assert.Equal(10, p.velocity.x));
 		Assert.All(alive.Where(p => p.lifetime >= 5.1f), p => Assert.InRange(p.velocity.x, 8, 9.5f));
 		Assert.True(alive.Count(p => p.lifetime < 4) > 0 && alive.Count(p => p.lifetime >= 5.1f) > 0);
