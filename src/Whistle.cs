@@ -57,7 +57,7 @@ public class Whistle : MonoBehaviour
 
   private void startWhistle()
   {
-    iTween.ValueTo(this.gameObject, iTween.Hash("from", 0, "to", 1, "time", 1f, "onupdate", "updateWhistleVolume"));
+    iTween.ValueTo(this.gameObject, iTween.Hash("from", 0, "to", maxVolume, "time", 1f, "onupdate", "updateWhistleVolume"));
   }
 
   private void updateWhistleVolume(float volume)
@@ -67,7 +67,7 @@ public class Whistle : MonoBehaviour
 
   private void stopWhistle()
   {
-    iTween.ValueTo(this.gameObject, iTween.Hash("from", 1, "to", 0, "time", 1f, "onupdate", "updateWhistleVolume"));
+    iTween.ValueTo(this.gameObject, iTween.Hash("from", maxVolume, "to", 0, "time", 1f, "onupdate", "updateWhistleVolume"));
   }
 
   private void setYPosition(float y)
