@@ -116,8 +116,8 @@ public class Train: MonoBehaviour
     // At speed 13 this gives rate 23, burst delay 0.1 s and burst 15. At rest it gives rate 3,
     // delay 0.5 s and burst 0.
     float particleRate = 3 + maxParticleRate * Mathf.Abs(speedPercent);
-    float particleBurstDelay = maxParticleBurstDelay - minParticleBurstDelay;
-    burstDelay = minParticleBurstDelay + particleBurstDelay * (1 - Mathf.Abs(speedPercent));
+    float particleBurstDelayRange = maxParticleBurstDelay - minParticleBurstDelay;
+    burstDelay = minParticleBurstDelay + particleBurstDelayRange * (1 - Mathf.Abs(speedPercent));
     burstAmount = Mathf.FloorToInt(maxParticleBurst * Mathf.Abs(speedPercent));
     trainFollow.speed = speed;
     audio.volume = volume;
