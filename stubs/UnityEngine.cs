@@ -250,7 +250,7 @@ public class ParticleSystem : Component
 	public int particleCount => particles.Count;
 	public void Play() => isStopped = false;
 	public void Stop() => isStopped = true;
-	public void Emit(int count) => particles.AddRange(Enumerable.Repeat(new Particle { lifetime = startLifetime }, Math.Max(count, 0)));
+	public void Emit(int count) => particles.AddRange(Enumerable.Repeat(new Particle { lifetime = startLifetime }, count));
 	public void SetParticles(Particle[] from, int size) => particles = from.Take(size).ToList();
 
 	public int GetParticles(Particle[] into)
